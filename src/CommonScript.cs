@@ -433,6 +433,8 @@ public class CommonScript : MonoBehaviour
 		PlayerPrefs.SetInt("carSelected", carSelected);
 		PlayerPrefs.SetInt("cash", cash);
 		PlayerPrefs.SetInt("careerProgress", careerProgress);
+		SaveBool("music", music);
+		SaveBool("sounds", sounds);
 		for (int i = 0; i < carItem.Length; i++ )
 		{
 			SaveCar(i);
@@ -444,7 +446,6 @@ public class CommonScript : MonoBehaviour
 		// The first car is always owned after a save, so a non-zero flag marks a save as present.
 		if( PlayerPrefs.GetInt("carItem[0].owned") != 0 )
 		{
-			// Music and sound flags are only read here; the save routine never writes them.
 			music		= LoadBool("music");
 			sounds		= LoadBool("sounds");
 			carSelected	= PlayerPrefs.GetInt("carSelected");

@@ -1,0 +1,6 @@
+public enum Difficulty
+{
+	EASY,
+	MEDIUM,
+	HARD,
+}

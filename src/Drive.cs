@@ -1,0 +1,6 @@
+public enum Drive
+{
+	FWD,
+	RWD,
+	AWD,
+}

@@ -1,0 +1,6 @@
+public enum RaceLength
+{
+	MILE_1_4,
+	MILE_1_2,
+	MILE_1,
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The kind of car upgrade, matching Engine's five upgrade lists.
+/// </summary>
+public enum UpgradeType
+{
+	ENGINE,
+	NITRO,
+	GEARBOX,
+	TYRES,
+	WEIGHT,
+}
