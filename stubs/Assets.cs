@@ -117,7 +117,9 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public float emissionRate;
+		float rate;
+		/// <summary>Particles a second; never below zero.</summary>
+		public float emissionRate { get { return rate; } set { rate = Math.Max(0, value); } }
 	}
 
 	public enum SystemLanguage { English, German, French, Spanish, Portuguese, Italian, Slovak, Unknown }

@@ -30,15 +30,12 @@ namespace UnityEngine
 			return GameObject.Copy((GameObject)original, position, rotation);
 		}
 
+		/// <summary>Destroys a GameObject with its children; their coroutines end.</summary>
 		public static void Destroy(Object obj)
 		{
-			if (obj is GameObject g) {
-				g.transform.parent = null;
-				g.Kill();
-			} else {
-				obj.destroyed = true;
-				((Component)obj).gameObject.components.Remove((Component)obj);
-			}
+			GameObject g = (GameObject)obj;
+			g.transform.parent = null;
+			g.Kill();
 		}
 	}
 

@@ -67,7 +67,7 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum KeyCode { Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
+	public enum KeyCode { Escape, UpArrow, DownArrow, LeftArrow }
 
 	public static class Input
 	{

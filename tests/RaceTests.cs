@@ -104,7 +104,13 @@ public class RaceTests
 		Assert.Equal(-180 * game.car1.perfectShift, game.shiftIndicator.transform.eulerAngles.z, 3);
 		Assert.True(game.road.tiles[0].localPosition.x < 0);
 		Assert.True(game.track2CarSprite.transform.localPosition.x > -400);
+		for (int i = 0; i < 600 && !game.tcObj.activeSelf; i++) {
+			Play.Frames(1);
+		}
+		Assert.Equal(Vector3.back * 1000, game.car1.transform.FindChild("tyres_R/GameObject/rims").GetComponent<Rotate>().rotation);
+		Assert.True(game.car1.transform.FindChild("smoke").GetComponent<ParticleSystem>().emissionRate > 0);
 		Play.Drive(game);
+		Assert.All(game.road.tiles, tile => Assert.InRange(tile.localPosition.x, -1536f, 3072f));
 		Assert.Equal(400, game.track2CarSprite.transform.localPosition.x);
 		Assert.True(game.car2.finished && game.car2.currentGear > 3);
 	}
@@ -126,7 +132,7 @@ public class RaceTests
 		Play.Frames(30);
 		Assert.Equal(1, car.currentGear);
 		Play.Click("tk2dCamera", "GearUp");
-		while (car.rpm * 500 - 500 < car.maxRPM * 0.95f) {
+		while (car.currentGear == 1 || car.rpm * 500 - 500 < car.maxRPM * 0.95f) {
 			Play.Frames(1);
 		}
 		Play.Click("tk2dCamera", "GearDown");
