@@ -62,8 +62,10 @@ static class Program
 			if (word.Length > 1) {
 				Show(Find(word[1]).transform, "");
 			} else {
-				foreach (GameObject g in Host.Objects.Where(g => g.activeInHierarchy && g.GetComponent<tk2dTextMesh>() != null && g.GetComponent<tk2dTextMesh>().text != "")) {
-					Console.WriteLine(Path(g.transform) + ": " + g.GetComponent<tk2dTextMesh>().text);
+				foreach (tk2dTextMesh text in Host.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<tk2dTextMesh>())) {
+					if (text != null && text.text != "") {
+						Console.WriteLine(Path(text.transform) + ": " + text.text);
+					}
 				}
 			}
 			break;

@@ -11,11 +11,18 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// Kept in a file, so a second start of the program reads the first one's save. The file is named by
-	/// the environment variable PLAYERPREFS_PATH, by default under the user's config folder.
+	/// the environment variable PLAYERPREFS_PATH, by default under the user's config folder. Changes are
+	/// written by Save, which the host calls after each frame, and at exit.
 	/// </summary>
 	public static class PlayerPrefs
 	{
 		internal static Dictionary<string, object> prefs;
+		static bool changed;
+
+		static PlayerPrefs()
+		{
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) => Save();
+		}
 
 		static string FilePath
 		{
@@ -43,9 +50,17 @@ namespace UnityEngine
 		static void Set(string key, object value)
 		{
 			Prefs[key] = value;
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
-			File.WriteAllLines(FilePath, prefs.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + p.Key + "\t"
-				+ (p.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : p.Value)));
+			changed = true;
+		}
+
+		public static void Save()
+		{
+			if (changed) {
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
+				File.WriteAllLines(FilePath, prefs.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + p.Key + "\t"
+					+ (p.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : p.Value)));
+				changed = false;
+			}
 		}
 
 		static T Get<T>(string key, T missing) { return Prefs.TryGetValue(key, out object v) && v is T t ? t : missing; }
@@ -60,6 +75,7 @@ namespace UnityEngine
 		public static void DeleteAll()
 		{
 			prefs = new Dictionary<string, object>();
+			changed = false;
 			File.Delete(FilePath);
 		}
 	}

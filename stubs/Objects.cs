@@ -137,18 +137,19 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = original.Clone(null, map);
 			copy.name = original.name + "(Clone)";
+			object Remap(object v) { return v is Object r && map.ContainsKey(r) ? map[r] : v; }
 			foreach (Object o in map.Values) {
 				for (Type t = o.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType) {
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 						object v = f.GetValue(o);
-						if (v is Object r && map.ContainsKey(r)) {
-							f.SetValue(o, map[r]);
-						} else if (v is Array a && a.Rank == 1 && typeof(Object).IsAssignableFrom(a.GetType().GetElementType())) {
+						if (v is Array a && a.Rank == 1 && typeof(Object).IsAssignableFrom(a.GetType().GetElementType())) {
 							Array b = (Array)a.Clone();
 							for (int i = 0; i < b.Length; i++) {
-								if (b.GetValue(i) is Object e && map.ContainsKey(e)) b.SetValue(map[e], i);
+								b.SetValue(Remap(b.GetValue(i)), i);
 							}
 							f.SetValue(o, b);
+						} else {
+							f.SetValue(o, Remap(v));
 						}
 					}
 				}
@@ -308,6 +309,7 @@ namespace UnityEngine
 			}
 			Routine.RunDue();
 			Input.down.Clear();
+			PlayerPrefs.Save();
 		}
 
 		/// <summary>Every object destroyed and the clock, assets and saved-data cache reset, as at a new start.</summary>
@@ -317,6 +319,7 @@ namespace UnityEngine
 			MonoBehaviour.all.Clear();
 			Routine.all.Clear();
 			Resources.assets.Clear();
+			PlayerPrefs.Save();
 			PlayerPrefs.prefs = null;
 			Time.time = 0;
 			Time.timeScale = 1;
