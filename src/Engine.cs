@@ -496,7 +496,7 @@ public class Engine : MonoBehaviour
 		// it on the next frame.
 		torque = 0.2298f * rpm * rpm * rpm - 9.4027f * rpm * rpm + 117.99f * rpm - 90.515f;
 
-		if (acc < 0)
+		if (acc < 0 && !brake)
 			acc = 0;
 
 	}
@@ -846,7 +846,7 @@ public class Engine : MonoBehaviour
 			return;
 		}
 
-		if (currentGear < gearRatio.Count) {
+		if (currentGear < gearRatio.Count && !changingGear) {
 			StartCoroutine (ChangeGear (1));
 		}
 		
@@ -859,7 +859,7 @@ public class Engine : MonoBehaviour
 		}
 		
 		// Downshifting near redline is refused, so the lower gear cannot over-rev.
-		if (currentGear > 1 && ValueToRPM(rpm)<maxRPM*0.9f) {
+		if (currentGear > 1 && !changingGear && ValueToRPM(rpm)<maxRPM*0.9f) {
 			StartCoroutine (ChangeGear (-1));
 		}
 	}

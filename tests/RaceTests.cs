@@ -113,10 +113,11 @@ public class RaceTests
 		Assert.All(game.road.tiles, tile => Assert.InRange(tile.localPosition.x, -1536f, 3072f));
 		Assert.Equal(400, game.track2CarSprite.transform.localPosition.x);
 		Assert.True(game.car2.finished && game.car2.currentGear > 3);
+		Assert.Equal(0, game.car1.kph);
 	}
 
 	[Fact]
-	public void GearChangesWaitForTheStartAndDownshiftsSpareTheRedline()
+	public void GearChangesWaitForTheStartGoOneAtATimeAndDownshiftsSpareTheRedline()
 	{
 		Game game = Play.Race(Play.NewGame());
 		Engine car = game.car1;
@@ -129,6 +130,7 @@ public class RaceTests
 		Play.Click("tk2dCamera", "GearUp");
 		Play.Frames(30);
 		Play.Click("tk2dCamera", "GearDown");
+		Play.Click("tk2dCamera", "GearDown");
 		Play.Frames(30);
 		Assert.Equal(1, car.currentGear);
 		Play.Click("tk2dCamera", "GearUp");
@@ -138,6 +140,16 @@ public class RaceTests
 		Play.Click("tk2dCamera", "GearDown");
 		Play.Frames(30);
 		Assert.Equal(2, car.currentGear);
+
+		// A quick double tap shifts once, also from the second-highest gear.
+		while (car.currentGear < car.gearRatio.Count - 1) {
+			Play.Click("tk2dCamera", "GearUp");
+			Play.Frames(90);
+		}
+		Play.Click("tk2dCamera", "GearUp");
+		Play.Click("tk2dCamera", "GearUp");
+		Play.Frames(60);
+		Assert.Equal(car.gearRatio.Count, car.currentGear);
 	}
 
 	[Theory]
