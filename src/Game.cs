@@ -36,13 +36,13 @@ public class Game : MonoBehaviour {
 	public GameObject darkBg;
 
 	private tk2dTextMesh textYourTimeTitle;
-	private tk2dTextMesh textOponentTimeTitle;
+	private tk2dTextMesh textOpponentTimeTitle;
 	private tk2dTextMesh textYourTime;
-	private tk2dTextMesh textOponentTime;
+	private tk2dTextMesh textOpponentTime;
 	private tk2dTextMesh textMaxSpeed;
 	private tk2dTextMesh textSpeed1;
 	private tk2dTextMesh textSpeed2;
-	private tk2dTextMesh textPerfectShits;
+	private tk2dTextMesh textPerfectShifts;
 
 	private tk2dTextMesh textRaceBonus;
 	private tk2dTextMesh textLaunchBonus;
@@ -91,13 +91,13 @@ public class Game : MonoBehaviour {
 		btnContinue.gameObject.SetActive(true);
 		darkBg.SetActive(true);
 		textYourTimeTitle = resultTable.transform.FindChild("leftLine/1l").gameObject.GetComponent<tk2dTextMesh>();
-		textOponentTimeTitle = resultTable.transform.FindChild("leftLine/2l").gameObject.GetComponent<tk2dTextMesh>();
+		textOpponentTimeTitle = resultTable.transform.FindChild("leftLine/2l").gameObject.GetComponent<tk2dTextMesh>();
 		textYourTime = resultTable.transform.FindChild("leftLine/1r").gameObject.GetComponent<tk2dTextMesh>();
-		textOponentTime = resultTable.transform.FindChild("leftLine/2r").gameObject.GetComponent<tk2dTextMesh>();
+		textOpponentTime = resultTable.transform.FindChild("leftLine/2r").gameObject.GetComponent<tk2dTextMesh>();
 		textMaxSpeed = resultTable.transform.FindChild("leftLine/3r").gameObject.GetComponent<tk2dTextMesh>();
 		textSpeed1 = resultTable.transform.FindChild("leftLine/4r").gameObject.GetComponent<tk2dTextMesh>();
 		textSpeed2 = resultTable.transform.FindChild("leftLine/5r").gameObject.GetComponent<tk2dTextMesh>();
-		textPerfectShits = resultTable.transform.FindChild("leftLine/6r").gameObject.GetComponent<tk2dTextMesh>();
+		textPerfectShifts = resultTable.transform.FindChild("leftLine/6r").gameObject.GetComponent<tk2dTextMesh>();
 
 		textRaceBonus = resultTable.transform.FindChild("rightLine/1r").gameObject.GetComponent<tk2dTextMesh>();
 		textLaunchBonus = resultTable.transform.FindChild("rightLine/2r").gameObject.GetComponent<tk2dTextMesh>();
@@ -140,22 +140,22 @@ public class Game : MonoBehaviour {
 			obj = Resources.Load(path) as GameObject;
 		} else {
 			//Quick race
-			int a = 0;
-			int b = 0;
+			int minOffset = 0;
+			int maxOffset = 0;
 			if (CommonScript.i.raceDifficulty == Difficulty.EASY) {
-				a = -3;
-				b = 1;
+				minOffset = -3;
+				maxOffset = 1;
 			} else if (CommonScript.i.raceDifficulty == Difficulty.MEDIUM) {
-				a = -2;
-				b = 2;
+				minOffset = -2;
+				maxOffset = 2;
 			} else {
-				a = -1;
-				b = 3;
+				minOffset = -1;
+				maxOffset = 3;
 			}
 			// The opponent car index is offset from the player's car; Random.Range with ints
 			// excludes the upper bound, so EASY picks -3..0, MEDIUM -2..1 and HARD -1..2, then
 			// clamps to 0..28.
-			int rand = CommonScript.i.carSelected + Random.Range(a, b);
+			int rand = CommonScript.i.carSelected + Random.Range(minOffset, maxOffset);
 			if (rand < 0) {
 				rand = 0;
 			} else if (rand > 28) {
@@ -251,7 +251,7 @@ public class Game : MonoBehaviour {
 		// t is the time left before the start; the text changes at 3, 2 and 1 seconds left and
 		// shows GO once the delay has elapsed.
 		float t = startDelay - startDuration;
-		string normalizedText = textCountdown.text;
+		string previousText = textCountdown.text;
 		if (t <= 0) {
 			textCountdown.text = System.Threading.Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(LocalizationManager.i.GetText("GO").ToUpper());
 		} else if (t <= 1) {
@@ -266,9 +266,9 @@ public class Game : MonoBehaviour {
 
 		// Each new label restarts at full scale and opacity; the lines below then shrink it toward
 		// zero and copy the scale into alpha, so it fades as it shrinks.
-		if (normalizedText != textCountdown.text) {
+		if (previousText != textCountdown.text) {
 			textCountdown.color = Color.white;
-			textCountdown.gameObject.transform.localScale = Vector3.one * 1f;
+			textCountdown.gameObject.transform.localScale = Vector3.one;
 		}
 
 		textCountdown.gameObject.transform.localScale = Vector3.one * Mathf.Lerp(textCountdown.gameObject.transform.localScale.x, 0f, Time.deltaTime * 3f);
@@ -325,8 +325,8 @@ public class Game : MonoBehaviour {
 	
 	private void SetResultValues() {
 		if (winner == 1) {
-			textOponentTime.color = winnerColor;
-			textOponentTimeTitle.color = winnerColor;
+			textOpponentTime.color = winnerColor;
+			textOpponentTimeTitle.color = winnerColor;
 			resultTitle.text = System.Threading.Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(LocalizationManager.i.GetText("YOU_LOST").ToUpper());
 			resultTitle.color = Color.white;
 		} else {
@@ -336,12 +336,12 @@ public class Game : MonoBehaviour {
 		}
 		
 		textYourTime.text = CommonScript.i.RoundTo3D(car1.raceTime) + " s";
-		textOponentTime.text = CommonScript.i.RoundTo3D(car2.raceTime) + " s";
+		textOpponentTime.text = CommonScript.i.RoundTo3D(car2.raceTime) + " s";
 		
 		textMaxSpeed.text = Mathf.FloorToInt(car1.maxSpeed) + " kph";
 		textSpeed1.text = car1.accTime1;
 		textSpeed2.text = car1.accTime2;
-		textPerfectShits.text = car1.perfectShiftCount + "/" + car1.shiftCount;
+		textPerfectShifts.text = car1.perfectShiftCount + "/" + car1.shiftCount;
 		
 		
 		if (CommonScript.i.career) {
