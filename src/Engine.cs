@@ -511,10 +511,7 @@ public class Engine : MonoBehaviour
 
 	void UpdateTractionControl(float step){
 
-		float acceleration =0;
-
-
-		acceleration = (force - resist - drag) / upgradedMass;
+		float acceleration = (force - resist - drag) / upgradedMass;
 
 		// Grip is compared in thousandths, e.g. the default 2.5 means slip above 0.0025 of raw
 		// acceleration.
@@ -532,14 +529,14 @@ public class Engine : MonoBehaviour
 	}
 
 	void UpdateChasisMovement(){
-		float step=1.5f;
+		float maxTilt=1.5f;
 		// Tilt is 0 at redline and 1.5 degrees at zero revs. The chassis also drops by 5 units per
 		// degree.
-		float val = step- (smoothRPM / rpmValue) * step;
+		float tilt = maxTilt- (smoothRPM / rpmValue) * maxTilt;
 
-		chasis.eulerAngles=new Vector3(0,0,val);
+		chasis.eulerAngles=new Vector3(0,0,tilt);
 
-		chasis.localPosition = new Vector3 (chasis.localPosition.x, spawn.y - val*5, chasis.localPosition.z);
+		chasis.localPosition = new Vector3 (chasis.localPosition.x, spawn.y - tilt*5, chasis.localPosition.z);
 	}
 
 	void UpdateAutomaticGearbox(){
@@ -940,8 +937,6 @@ public class Engine : MonoBehaviour
 		autoGas = true;
 		ResetValues ();
 
-		int counter = 0;
-
 		changingGear = false;
 		currentGear = 1;
 
@@ -962,7 +957,6 @@ public class Engine : MonoBehaviour
 			UpdateSimulationEngine (frameDuration);
 
 			simulationDuration += frameDuration;
-			counter++;
 
 			if (kph >= 100 && lastKph<100) {
 				speedLimit1 = simulationDuration;
@@ -1189,7 +1183,7 @@ public class Engine : MonoBehaviour
 
 	public void SetColor(string colorName){
 		
-		CarMaterial cm=(CarMaterial)Resources.Load<CarMaterial>("CarMaterials/"+colorName);
+		CarMaterial cm=Resources.Load<CarMaterial>("CarMaterials/"+colorName);
 
 		if(cm!=null){
 			baseColor=cm.diffuse;
@@ -1208,9 +1202,9 @@ public class Engine : MonoBehaviour
 
 	public void SetRandomColor(){
 
-		CarMaterial[] ecm=Resources.LoadAll<CarMaterial>("CarMaterials");
+		CarMaterial[] carMaterials=Resources.LoadAll<CarMaterial>("CarMaterials");
 		// Picks any material asset under CarMaterials at random. This needs at least one asset.
-		SetColor (ecm [UnityEngine.Random.Range (0, ecm.Length)].name);
+		SetColor (carMaterials [UnityEngine.Random.Range (0, carMaterials.Length)].name);
 	}
 
 
